@@ -1,0 +1,46 @@
+using System.Configuration;
+using System.ComponentModel;
+
+namespace Garlavia.WIMS.Interfaces.Dispatcher.Config.CustomTargets.DB
+{ 
+	/// <summary>
+	/// Configuration element for the hqweb database target; only the password is stored.
+	/// </summary>
+	public class HqwebOpssysElement: ConfigurationElement, IElementCopy
+	{
+        public static string DisplayName = "hqweb";
+
+        [ConfigurationProperty("Password",IsRequired=true)]
+        public string Password 
+        {
+            get
+            {
+
+                // The stored attribute holds the encoded form, so reads decode it through the
+                // converter.
+                PasswordConverter converter = new PasswordConverter();
+                return (string)converter.ConvertFrom(null, null, base["Password"]);
+            }
+            set
+            {
+                // Encodes before storing, so the raw value never reaches the configuration
+                // attribute.
+                PasswordConverter converter = new PasswordConverter();
+                base["Password"]=converter.ConvertTo(null, null,value,null);
+            }
+        }
+
+
+        /// <summary>
+        /// The copy works from the stored attribute rather than the Password getter.
+        /// </summary>
+        public ConfigurationElement ElementCopy()
+        {
+            HqwebOpssysElement test = new HqwebOpssysElement();
+            PasswordConverter converter = new PasswordConverter();
+            test.Password = (string)converter.ConvertTo(null, null, base["Password"], null);
+            return test;
+        }
+
+	}
+}
