@@ -4,43 +4,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
   using System.Windows.Forms;
 
   /// <summary>
-  /// Enumeration of all types of Manager Types that exist
-  /// add new types to the end of this to not break the DB
-  /// </summary>
-  public enum ManagerTypes
-  {
-    /// <summary>
-    /// FileSystem Manager Type
-    /// </summary>
-    FileSystem,
-
-    /// <summary>
-    /// SFTP Manager Type
-    /// </summary>
-    SFTP,
-
-    /// <summary>
-    /// FTP Manager Type
-    /// </summary>
-    FTP,
-
-    /// <summary>
-    /// HQ Web Manager Type
-    /// </summary>
-    HQWeb,
-
-    /// <summary>
-    /// Cache Manager Type
-    /// </summary>
-    WIMSCache,
-
-    /// <summary>
-    /// SimpleMSSQLdb Manager Type
-    /// </summary>
-    SIMPLEMSSQLDB
-  }
-
-  /// <summary>
   /// Abstract Base Class for all Configuration Element
   /// Managers
   /// </summary>

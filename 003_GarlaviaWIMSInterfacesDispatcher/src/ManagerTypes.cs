@@ -6,6 +6,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
     public enum ManagerTypes 
     { 
         NotAssigned, 
-        SourceType, 
-        TargetType };
+        Source, 
+        Target };
 }

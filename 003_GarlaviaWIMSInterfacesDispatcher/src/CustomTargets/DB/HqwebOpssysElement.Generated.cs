@@ -32,13 +32,14 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config.CustomTargets.DB
 
 
         /// <summary>
-        /// The copy works from the stored attribute rather than the Password getter.
+        /// The copy decodes the stored attribute and sets it through the Password setter, which
+        /// encodes it once again.
         /// </summary>
         public ConfigurationElement ElementCopy()
         {
             HqwebOpssysElement test = new HqwebOpssysElement();
             PasswordConverter converter = new PasswordConverter();
-            test.Password = (string)converter.ConvertTo(null, null, base["Password"], null);
+            test.Password = (string)converter.ConvertFrom(null, null, base["Password"]);
             return test;
         }
 
