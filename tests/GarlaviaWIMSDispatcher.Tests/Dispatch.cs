@@ -19,6 +19,11 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         /// </summary>
         public static void Run(Func<bool> done, params ProfileElement[] profiles)
         {
+            Run(done, 30, profiles);
+        }
+
+        public static void Run(Func<bool> done, int seconds, params ProfileElement[] profiles)
+        {
             ProfilesSection section = new ProfilesSection();
             section.Path = TestPaths.NewFolder();
             foreach (ProfileElement profile in profiles)
@@ -30,7 +35,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             service.StartProfiles();
             try
             {
-                DateTime end = DateTime.Now.AddSeconds(30);
+                DateTime end = DateTime.Now.AddSeconds(seconds);
                 while (!done() && DateTime.Now < end)
                 {
                     Thread.Sleep(200);
