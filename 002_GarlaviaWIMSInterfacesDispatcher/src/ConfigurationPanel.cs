@@ -212,13 +212,18 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         {
             System.Configuration.Configuration MyConfig;
             MyConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            // Sections.Add only accepts a section not yet owned by a Configuration, so the loaded
-            // section is first replaced by the detached copy built in CopyConfig. Running
-            // CopyConfig after the Add would save nothing new.
+            // The loaded section is first replaced by the detached copy built in CopyConfig, whose
+            // values are then written into the section that the file declares (Mono's
+            // Sections.Remove keeps the declaration, so a Sections.Add of the copy is refused).
             this.CopyConfig();
 
-            MyConfig.Sections.Remove("GarlaviaWimsProfiles");
-            MyConfig.Sections.Add("GarlaviaWimsProfiles", this.ProfileConfigurationSection);
+            ProfilesSection saved = (ProfilesSection)MyConfig.GetSection("GarlaviaWimsProfiles");
+            saved.Profiles = this.ProfileConfigurationSection.Profiles;
+            saved.Path = this.ProfileConfigurationSection.Path;
+            saved.Verbosity = this.ProfileConfigurationSection.Verbosity;
+            saved.KeepLogsFor = this.ProfileConfigurationSection.KeepLogsFor;
+            saved.ServiceName = this.ProfileConfigurationSection.ServiceName;
+            saved.ServiceDisplayName = this.ProfileConfigurationSection.ServiceDisplayName;
             MyConfig.Save();
             this.Logger.Info("Finished Saving.");
         }

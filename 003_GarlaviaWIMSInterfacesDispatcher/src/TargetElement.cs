@@ -142,7 +142,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
       set
       {
-        this["FileSystem"] = value;
+        // null clears the element, as on .NET; Mono cannot save a null element
+        this["FileSystem"] = value ?? new FileSystemElement();
       }
     }
 
@@ -159,7 +160,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
       set
       {
-        this["SFTP"] = value;
+        this["SFTP"] = value ?? new SFTPElement();
       }
     }
 
@@ -176,7 +177,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
       set
       {
-        this["FTP"] = value;
+        this["FTP"] = value ?? new FTPElement();
       }
     }
 
@@ -193,7 +194,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
       set
       {
-        this["HQWeb"] = value;
+        this["HQWeb"] = value ?? new HqwebOpssysElement();
       }
     }
 
@@ -210,7 +211,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
       set
       {
-        this["WIMSCache"] = value;
+        this["WIMSCache"] = value ?? new WIMSCacheElement();
       }
     }
 
@@ -227,7 +228,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
       set
       {
-        this["SIMPLEMSSQLDB"] = value;
+        this["SIMPLEMSSQLDB"] = value ?? new SimpleMSSQLdbElement();
       }
     }
   }
