@@ -59,4 +59,4 @@ CONFIG
 /usr/sbin/sshd -D -e -f "$work/ssh/sshd_config" 2>"$work/sshd.log" &
 wait_port "$GARLAVIA_SFTP_PORT"
 
-xvfb-run -a dotnet test GarlaviaWIMSInterfacesDispatcher.sln
+xvfb-run -a dotnet test GarlaviaWIMSInterfacesDispatcher.sln "$@"

@@ -144,13 +144,17 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             try
             {
                 // Save is only called once the manager's own checks pass; a failed check leaves
-                // Source unset.
+                // Source unset and the dialog open.
                 if (Verify(sourceConfigManager, "Source"))
                 {
                     tempElement.Source = sourceConfigManager.Save();
                     // OverWrite is applied after Save so the checkbox value wins over whatever the
                     // manager returned.
                     tempElement.Source.OverWrite = chbOverwrite.Checked;
+                }
+                else
+                {
+                    return;
                 }
             }
             catch (ControlIsNullException)
@@ -178,6 +182,10 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                     tempElement.Target = targetConfigManager.Save();
                     tempElement.Target.OverWrite = chbOverwrite.Checked;
                 }
+                else
+                {
+                    return;
+                }
             }
             catch (ControlIsNullException)
             {
@@ -196,8 +204,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             }
 
     
-            // Verify shows its own message and returns false without throwing; this guard then
-            // keeps the profile unsaved and the dialog open so the user can correct the tab.
+            // Verify shows its own message and returns false without throwing; the returns above
+            // then keep the profile unsaved and the dialog open so the user can correct the tab.
             if ( targetConfigManager.Verified && sourceConfigManager.Verified)
             {
                 // Remove the old entry, looked up by the name it had when loaded, before adding,

@@ -22,7 +22,10 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             string copy = TestPaths.NewFolder();
             foreach (string file in Directory.GetFiles(Path.Combine(folder, "bin", "Debug")))
             {
-                File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+                if (Path.GetFileName(file) != "dispatcher.config")
+                {
+                    File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+                }
             }
             return copy;
         }
