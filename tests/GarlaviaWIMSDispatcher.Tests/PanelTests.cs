@@ -75,11 +75,13 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             string folder = NewPanelFolder();
             using (Process panel = Process.Start(new ProcessStartInfo("mono", "GarlaviaWIMSDispatcherConfigPanel.exe") { WorkingDirectory = folder, UseShellExecute = false }))
             {
-                for (int i = 0; i < 100 && !File.Exists(Path.Combine(folder, "dispatcher.config")); i++)
+                string written = Path.Combine(folder, "dispatcher.config");
+                for (int i = 0; i < 100 && !(File.Exists(written) && File.ReadAllText(written).TrimEnd().EndsWith("</GarlaviaWimsProfiles>")); i++)
                 {
                     System.Threading.Thread.Sleep(200);
                 }
                 panel.Kill();
+                panel.WaitForExit();
             }
             ProfilesSection initial = Saved(folder);
             Assert.Equal(new object[] { Path.Combine(folder, "log"), 30, "All", "GarlaviaWIMSDispatcher", 0 },
