@@ -176,8 +176,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Classes
             // 
             // FTPConfigControl
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.groupBox2);
             this.Controls.Add(this.groupBox1);
             this.Name = "FTPConfigControl";

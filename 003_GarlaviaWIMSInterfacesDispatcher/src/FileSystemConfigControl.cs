@@ -68,9 +68,9 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             this.lblDateFormat.AutoSize = true;
             this.lblDateFormat.Location = new System.Drawing.Point(7, 55);
             this.lblDateFormat.Name = "lblDateFormat";
-            this.lblDateFormat.Size = new System.Drawing.Size(180, 13);
+            this.lblDateFormat.Size = new System.Drawing.Size(330, 13);
             this.lblDateFormat.TabIndex = 2;
-            this.lblDateFormat.Text = "File Name Date Format (e.g. yyyyMMddHHmmss):";
+            this.lblDateFormat.Text = "File Name Date Format, added before the extension (e.g. _yyyyMMddHHmmss):";
             // 
             // txtFileNameDateFormat
             // 
@@ -81,8 +81,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             // 
             // FileSystemConfigControl
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.groupBox1);
             this.Name = "FileSystemConfigControl";
             this.Size = new System.Drawing.Size(401, 110);
