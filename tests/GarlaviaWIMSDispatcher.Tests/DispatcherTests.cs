@@ -67,12 +67,15 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             return ftp;
         }
 
-        [Fact]
-        public void FTPSourceAndTarget()
+        /// <summary>
+        /// Moves two files from a server folder into a local folder and two from a local folder
+        /// into a server folder, in one run of both profiles.
+        /// </summary>
+        private static void MovesBothWays(string rootSetting, Func<string, TargetElement> remoteSource, Func<string, TargetElement> remoteTarget)
         {
-            string remoteIn, remoteOut, local, source, target;
-            ProfileElement download = Dispatch.Profile(Ftp(Dispatch.ServerFolder("GARLAVIA_FTP_ROOT", out remoteIn)), Dispatch.Folder(out target));
-            ProfileElement upload = Dispatch.Profile(Dispatch.Folder(out source), Ftp(Dispatch.ServerFolder("GARLAVIA_FTP_ROOT", out remoteOut)));
+            string remoteIn, remoteOut, source, target;
+            ProfileElement download = Dispatch.Profile(remoteSource(Dispatch.ServerFolder(rootSetting, out remoteIn)), Dispatch.Folder(out target));
+            ProfileElement upload = Dispatch.Profile(Dispatch.Folder(out source), remoteTarget(Dispatch.ServerFolder(rootSetting, out remoteOut)));
             Dispatch.Write(remoteIn, "one.xml", "<one />", DateTime.Now.AddMinutes(-2));
             Dispatch.Write(remoteIn, "two.xml", "<two />", DateTime.Now.AddMinutes(-1));
             Dispatch.Write(source, "three.xml", "<three />", DateTime.Now.AddMinutes(-2));
@@ -82,8 +85,15 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
 
             Dispatch.AssertMoved(remoteIn, target, "one.xml", "two.xml");
             Dispatch.AssertMoved(source, remoteOut, "three.xml", "four.xml");
+            Assert.Equal("<two />", File.ReadAllText(Path.Combine(target, "two.xml")));
             Assert.Equal("<four />", File.ReadAllText(Path.Combine(remoteOut, "four.xml")));
             Assert.True(File.Exists(Path.Combine(download.ArchiveSettings.Path, "one.xml")));
+        }
+
+        [Fact]
+        public void FTPSourceAndTarget()
+        {
+            MovesBothWays("GARLAVIA_FTP_ROOT", Ftp, Ftp);
         }
 
         private static TargetElement Sftp(string folder, bool byKey)
@@ -104,19 +114,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         [Fact]
         public void SFTPSourceByPasswordAndTargetByPrivateKey()
         {
-            string remoteIn, remoteOut, source, target;
-            ProfileElement download = Dispatch.Profile(Sftp(Dispatch.ServerFolder("GARLAVIA_SFTP_ROOT", out remoteIn), false), Dispatch.Folder(out target));
-            ProfileElement upload = Dispatch.Profile(Dispatch.Folder(out source), Sftp(Dispatch.ServerFolder("GARLAVIA_SFTP_ROOT", out remoteOut), true));
-            Dispatch.Write(remoteIn, "one.xml", "<one />", DateTime.Now.AddMinutes(-2));
-            Dispatch.Write(remoteIn, "two.xml", "<two />", DateTime.Now.AddMinutes(-1));
-            Dispatch.Write(source, "three.xml", "<three />", DateTime.Now.AddMinutes(-2));
-            Dispatch.Write(source, "four.xml", "<four />", DateTime.Now.AddMinutes(-1));
-
-            Dispatch.Run(() => Directory.GetFiles(target).Length == 2 && Directory.GetFiles(remoteOut).Length == 2, download, upload);
-
-            Dispatch.AssertMoved(remoteIn, target, "one.xml", "two.xml");
-            Dispatch.AssertMoved(source, remoteOut, "three.xml", "four.xml");
-            Assert.Equal("<two />", File.ReadAllText(Path.Combine(target, "two.xml")));
+            MovesBothWays("GARLAVIA_SFTP_ROOT", folder => Sftp(folder, false), folder => Sftp(folder, true));
         }
 
         [Fact]
