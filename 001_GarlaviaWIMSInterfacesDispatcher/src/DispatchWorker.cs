@@ -249,7 +249,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                         }
                         catch (Exception e)
                         {
-                            Logger.Error("Source could not be pinged. Thread is shutting down. Error Returned: " + e.Message);
+                            Logger.Error("Target could not be pinged. Thread is shutting down. Error Returned: " + e.Message);
                             break;
                         }
                         Logger.Info("Sucessfully pinged target.");

@@ -68,7 +68,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
         /// <summary>
         /// Runs a connection attempt up to the profile's retry attempts, rethrowing the last
-        /// failure.
+        /// failure, or the first once the dispatcher stops the thread (Mono can lose the abort
+        /// inside a request).
         /// </summary>
         protected void Retry(Action attempt)
         {
@@ -81,7 +82,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 }
                 catch (Exception e)
                 {
-                    if (tries >= m_retryAttempts)
+                    if (tries >= m_retryAttempts || (Thread.CurrentThread.ThreadState & ThreadState.AbortRequested) != 0)
                     {
                         throw;
                     }
@@ -110,6 +111,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             {
                 lock (m_queue)
                 {
+                    // The file last taken is done with: moved, or left for a later pass.
+                    m_currentFile = null;
                     return m_queue.Count > 0;
                 }
             }

@@ -70,7 +70,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             this.lblDateFormat.Name = "lblDateFormat";
             this.lblDateFormat.Size = new System.Drawing.Size(330, 13);
             this.lblDateFormat.TabIndex = 2;
-            this.lblDateFormat.Text = "File Name Date Format, added before the extension (e.g. _yyyyMMddHHmmss):";
+            this.lblDateFormat.Text = "File Name Date Format, before the extension (e.g. _yyyyMMdd):";
             // 
             // txtFileNameDateFormat
             // 

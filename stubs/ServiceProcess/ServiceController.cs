@@ -4,7 +4,9 @@
 // through Debian's mono-service, the service host here: the service named ServiceName is
 // <ServiceName>.exe in the panel's folder, run as
 //     mono-service -l:<temp folder>/<ServiceName>.lock -d:<folder> <folder>/<ServiceName>.exe
-// It is Running while the process named in the lock file lives; Stop sends that process SIGTERM.
+// It is Running while the process named in the lock file lives; Stop sends that process SIGTERM,
+// and the service is StopPending until that process has exited (mono-service removes the lock
+// file at once).
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -31,7 +33,7 @@ namespace System.ServiceProcess
     /// </summary>
     public class ServiceController : Component
     {
-        private bool m_stopping;
+        private Process m_stopping;
 
         /// <summary>
         /// Gets or sets the name of the service: the program &lt;ServiceName&gt;.exe beside the panel.
@@ -90,12 +92,12 @@ namespace System.ServiceProcess
             get
             {
                 string program = Program;
-                if (ServiceProcess() == null)
+                if (m_stopping != null && !m_stopping.HasExited)
                 {
-                    m_stopping = false;
-                    return ServiceControllerStatus.Stopped;
+                    return ServiceControllerStatus.StopPending;
                 }
-                return m_stopping ? ServiceControllerStatus.StopPending : ServiceControllerStatus.Running;
+                m_stopping = null;
+                return ServiceProcess() == null ? ServiceControllerStatus.Stopped : ServiceControllerStatus.Running;
             }
         }
 
@@ -112,7 +114,7 @@ namespace System.ServiceProcess
         public void Start()
         {
             string program = Program;
-            if (ServiceProcess() != null)
+            if (Status != ServiceControllerStatus.Stopped)
             {
                 throw new InvalidOperationException("An instance of the service is already running.");
             }
@@ -143,7 +145,7 @@ namespace System.ServiceProcess
             {
                 throw new InvalidOperationException("Cannot stop service " + ServiceName + ": the service has not been started.");
             }
-            m_stopping = true;
+            m_stopping = process;
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
         }
     }
