@@ -24,7 +24,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         }
 
         [Fact]
-        public void WIMSCacheTakesTranslatedReadingsOneBatchPerFileAndRefusesWhenFull()
+        public void WIMSCacheTakesTranslatedReadingsOneBatchPerFileAndRefusesWhileFull()
         {
             WIMSCacheElement cache = SqlServer.NewCache();
             cache.TranslationListXML = "<Translations><Translation From=\"S1\" To=\"Plant One\" /><Translation From=\"T1\" To=\"Flow\" /></Translations>";
@@ -55,10 +55,17 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
 
             target.WIMSCache.MaxRecords = 1;
             Dispatch.Write(source, "third.xml", Readings("S1", "T1", "2026-01-03T00:00:00Z", "3"), DateTime.Now);
-            Dispatch.Run(() => false, 3, Dispatch.Profile(ProfilesSectionTests.FileSystem(source, ""), target));
-            Assert.True(File.Exists(Path.Combine(source, "third.xml")));
-            target.WIMSCache.MaxRecords = 0;
-            Dispatch.Run(() => !File.Exists(Path.Combine(source, "third.xml")), Dispatch.Profile(ProfilesSectionTests.FileSystem(source, ""), target));
+            ProfileElement full = Dispatch.Profile(ProfilesSectionTests.FileSystem(source, ""), target);
+            Dispatch.Run(() => Dispatch.Logged(full, "File third.xml is left at the source."),
+                delegate
+                {
+                    Assert.True(File.Exists(Path.Combine(source, "third.xml")));
+                    using (SqlConnection conn = manager.CacheConnection(cache))
+                    {
+                        SqlServer.Scalar(conn, "DELETE FROM reading");
+                    }
+                },
+                () => !File.Exists(Path.Combine(source, "third.xml")), full);
             Assert.False(File.Exists(Path.Combine(source, "third.xml")));
         }
 

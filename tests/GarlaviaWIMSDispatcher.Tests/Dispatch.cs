@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
+using log4net.Appender;
+using log4net.Config;
 using Xunit;
 
 namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
@@ -14,15 +17,34 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
     {
         public const string ReadingsOf = "<opsdata><spec>3</spec><data>{0}</data><trace /></opsdata>";
 
+        private static readonly MemoryAppender Log = new MemoryAppender();
+
+        static Dispatch()
+        {
+            BasicConfigurator.Configure(Log);
+        }
+
+        /// <summary>
+        /// Tells whether the profile has logged the text, with the error it logged.
+        /// </summary>
+        public static bool Logged(ProfileElement profile, string text)
+        {
+            return Log.GetEvents().Any(e => e.LoggerName == profile.Name && (e.RenderedMessage + e.GetExceptionString()).Contains(text));
+        }
+
         /// <summary>
         /// Starts the profiles, waits until done holds (30 s at most), and stops them.
         /// </summary>
         public static void Run(Func<bool> done, params ProfileElement[] profiles)
         {
-            Run(done, 30, profiles);
+            Run(() => true, () => { }, done, profiles);
         }
 
-        public static void Run(Func<bool> done, int seconds, params ProfileElement[] profiles)
+        /// <summary>
+        /// Starts the profiles, waits until first holds, runs then, waits until done holds (30 s
+        /// at most each), and stops them.
+        /// </summary>
+        public static void Run(Func<bool> first, Action then, Func<bool> done, params ProfileElement[] profiles)
         {
             ProfilesSection section = new ProfilesSection();
             section.Path = TestPaths.NewFolder();
@@ -35,17 +57,25 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             service.StartProfiles();
             try
             {
-                DateTime end = DateTime.Now.AddSeconds(seconds);
-                while (!done() && DateTime.Now < end)
-                {
-                    Thread.Sleep(200);
-                }
+                Assert.True(Wait(first), "the run did not reach its first state");
+                then();
+                Wait(done);
                 Thread.Sleep(500);
             }
             finally
             {
                 service.StopProfiles();
             }
+        }
+
+        private static bool Wait(Func<bool> state)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!state() && DateTime.Now < end)
+            {
+                Thread.Sleep(200);
+            }
+            return state();
         }
 
         public static ProfileElement Profile(TargetElement source, TargetElement target)

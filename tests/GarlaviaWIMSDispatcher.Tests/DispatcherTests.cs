@@ -31,7 +31,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         }
 
         [Fact]
-        public void FileThatWouldReplaceAnotherStaysAtTheSourceUnlessOverwriteIsOn()
+        public void FileThatWouldReplaceAnotherStaysAtTheSourceUnlessOverwriteIsOnAndMovesOnceTheOtherIsGone()
         {
             string source, target, source2, target2;
             ProfileElement kept = Dispatch.Profile(Dispatch.Folder(out source), Dispatch.Folder(out target));
@@ -41,17 +41,23 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             replaced.ArchiveSettings.IsEnabled = false;
             foreach (string folder in new[] { source, source2 })
             {
-                Dispatch.Write(folder, "taken.xml", "<new />", DateTime.Now.AddMinutes(-2));
-                Dispatch.Write(folder, "free.xml", "<free />", DateTime.Now.AddMinutes(-1));
+                Dispatch.Write(folder, "taken.xml", "<new />", DateTime.Now.AddMinutes(-1));
+                Dispatch.Write(folder, "free.xml", "<free />", DateTime.Now.AddMinutes(-2));
             }
             File.WriteAllText(Path.Combine(target, "taken.xml"), "<first />");
             File.WriteAllText(Path.Combine(target2, "taken.xml"), "<first />");
 
-            Dispatch.Run(() => File.Exists(Path.Combine(target, "free.xml")) && !File.Exists(Path.Combine(source2, "taken.xml")), kept, replaced);
+            Dispatch.Run(() => Dispatch.Logged(kept, "File taken.xml could not be processed") && File.Exists(Path.Combine(target, "free.xml")) && !File.Exists(Path.Combine(source2, "taken.xml")),
+                delegate
+                {
+                    Assert.True(File.Exists(Path.Combine(source, "taken.xml")));
+                    Assert.Equal("<first />", File.ReadAllText(Path.Combine(target, "taken.xml")));
+                    Assert.Equal("<new />", File.ReadAllText(Path.Combine(target2, "taken.xml")));
+                    File.Delete(Path.Combine(target, "taken.xml"));
+                },
+                () => !File.Exists(Path.Combine(source, "taken.xml")), kept, replaced);
 
-            Assert.True(File.Exists(Path.Combine(source, "taken.xml")));
-            Assert.Equal("<first />", File.ReadAllText(Path.Combine(target, "taken.xml")));
-            Assert.Equal("<new />", File.ReadAllText(Path.Combine(target2, "taken.xml")));
+            Assert.Equal("<new />", File.ReadAllText(Path.Combine(target, "taken.xml")));
         }
 
         private static TargetElement Ftp(string folder)

@@ -141,15 +141,16 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
                 new[] { "add", "txtName=ftp", "txtDescription=d", "cmbSource=FTP", "cmbTarget=File System", "target.WorkingPath=" + local }.Concat(login.Select(s => "source." + s)).ToArray(),
                 new[] { "add", "txtName=sftp", "txtDescription=d", "cmbSource=File System", "cmbTarget=SFTP", "source.WorkingPath=" + local, "target.UsePK=true", "target.PK=/keys/id" }.Concat(login.Select(s => "target." + s)).ToArray(),
                 new[] { "add", "txtName=cache", "txtDescription=d", "cmbSource=File System", "cmbTarget=WIMS Cache", "source.WorkingPath=" + local, "target.HostName=" + cache.IP, "target.Dbname=" + cache.Dbname,
-                    "target.UserName=" + cache.Username, "target.Password=" + cache.Password, "target.ProfileName=" + cache.ProfileName, "target.ProfileID=" + cache.ProfileID, "target.MaxRecords=500" },
+                    "target.UserName=" + cache.Username, "target.Password=" + cache.Password, "target.ProfileName=" + cache.ProfileName, "target.ProfileID=" + cache.ProfileID, "target.MaxRecords=500",
+                    "translation=S1>Plant One" },
                 new[] { "add", "txtName=sql", "txtDescription=d", "cmbSource=File System", "cmbTarget=SIMPLEMSSQLDB", "source.WorkingPath=" + local, "target.HostName=" + SqlServer.Host, "target.Dbname=sites",
                     "target.UserName=sa", "target.Password=pw", "target.UseUTC=false" });
 
             Assert.Equal(new[] { "row True|ftp|d|FTP|Local File System", "row True|sftp|d|Local File System|SFTP", "row True|cache|d|Local File System|WIMSCache", "row True|sql|d|Local File System|SIMPLEMSSQLDB" }, Rows(lines));
             ProfilesSection saved = Saved(folder);
-            Assert.Equal(new object[] { "127.0.0.1", 21, "pw", "/keys/id", true, cache.Dbname, 500L, false },
-                new object[] { saved.Profiles["ftp"].Source.FTP.Host, saved.Profiles["sftp"].Target.SFTP.Port, saved.Profiles["sftp"].Target.SFTP.Password, saved.Profiles["sftp"].Target.SFTP.PK,
-                    saved.Profiles["sftp"].Target.SFTP.UsePK, saved.Profiles["cache"].Target.WIMSCache.Dbname, saved.Profiles["cache"].Target.WIMSCache.MaxRecords, saved.Profiles["sql"].Target.SIMPLEMSSQLDB.UseUTC });
+            Assert.Equal(new object[] { "127.0.0.1", 21, "pw", "/keys/id", true, cache.Dbname, 500L, "<Translations><Translation From=\"S1\" To=\"Plant One\" /></Translations>", false },
+                new object[] { saved.Profiles["ftp"].Source.FTP.Host, saved.Profiles["sftp"].Target.SFTP.Port, saved.Profiles["sftp"].Target.SFTP.Password, saved.Profiles["sftp"].Target.SFTP.PK, saved.Profiles["sftp"].Target.SFTP.UsePK,
+                    saved.Profiles["cache"].Target.WIMSCache.Dbname, saved.Profiles["cache"].Target.WIMSCache.MaxRecords, saved.Profiles["cache"].Target.WIMSCache.TranslationListXML, saved.Profiles["sql"].Target.SIMPLEMSSQLDB.UseUTC });
         }
 
         [Fact]
@@ -182,12 +183,21 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         }
 
         [Fact]
-        public void ServiceTabStartsStopsAndRestartsTheDispatcher()
+        public void ServiceTabStartsStopsAndRestartsTheDispatcherWhileItRetriesARefusedLogin()
         {
             string folder = NewPanelFolder();
-            string[] lines = Drive(folder, new[] { "Start" }, new[] { "Stop" }, new[] { "Restart" }, new[] { "Stop" });
-            Assert.Equal(new[] { "Running", "Stopped", "Running", "Stopped" },
+            File.WriteAllText(Path.Combine(folder, "dispatcher.config"), "<GarlaviaWimsProfiles Path=\"" + folder + "\" KeepLogsFor=\"0\" Verbosity=\"All\" ServiceName=\"GarlaviaWIMSDispatcher\" ServiceDisplayName=\"Dispatcher\"><Profiles>"
+                + "<Profile Name=\"refused\" PollRate=\"1\"><Source Type=\"Garlavia.WIMS.Interfaces.Dispatcher.Config.FTPElement\"><FTP Host=\"127.0.0.1\" Port=\"" + Environment.GetEnvironmentVariable("GARLAVIA_FTP_PORT")
+                + "\" Username=\"" + Environment.GetEnvironmentVariable("GARLAVIA_FTP_USER") + "\" UsePassword=\"false\" /></Source><Target Type=\"Garlavia.WIMS.Interfaces.Dispatcher.Config.FileSystemElement\"><FileSystem Directory=\"" + folder + "\" /></Target></Profile>"
+                + "</Profiles></GarlaviaWimsProfiles>");
+            // The server takes about 3 s to refuse a login: Stop comes during the first attempt.
+            string[] lines = Drive(folder, new[] { "Start" }, new[] { "state" }, new[] { "state" }, new[] { "Stop" }, new[] { "Restart" }, new[] { "Stop" });
+            Assert.Equal(new[] { "Running", "Running", "Running", "Stopped", "Running", "Stopped" },
                 lines.Where(l => l.StartsWith("service ")).Select(l => l.Split('|')[2]).ToArray());
+            // Each press ends within a few seconds, with the dispatcher that ran before it gone.
+            string[] pressed = lines.Where(l => l.StartsWith("pressed ")).ToArray();
+            Assert.Equal(new[] { "Start", "Stop", "Restart", "Stop" }, pressed.Select(l => l.Split(' ')[1]).ToArray());
+            Assert.All(pressed, l => Assert.True(int.Parse(l.Split(' ')[2]) < 10 && l.EndsWith(" False"), l));
         }
     }
 }

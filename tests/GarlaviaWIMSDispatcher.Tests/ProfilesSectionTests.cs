@@ -1,5 +1,3 @@
-using System.Configuration;
-using System.IO;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config.CustomTargets.DB;
 using Xunit;
@@ -7,7 +5,7 @@ using Xunit;
 namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
 {
     /// <summary>
-    /// The GarlaviaWimsProfiles section: copies of its profiles, and its dispatcher.config file.
+    /// The GarlaviaWimsProfiles section: copies of its profiles.
     /// </summary>
     public class ProfilesSectionTests
     {
@@ -39,9 +37,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         private static ProfilesSection SectionOfEveryType()
         {
             ProfilesSection section = new ProfilesSection();
-            section.Path = "/logs";
-            section.KeepLogsFor = 7;
-            section.Verbosity = "Info";
 
             TargetElement ftp = new TargetElement();
             ftp.Type = FTPManager.ElementType;
@@ -132,26 +127,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             section.Profiles.Remove(section.Profiles["ftp"]);
 
             AssertEveryValue(copy);
-        }
-
-        [Fact]
-        public void SectionIsWrittenToDispatcherConfigAndReadBack()
-        {
-            string folder = TestPaths.NewFolder();
-            string exeConfig = Path.Combine(folder, "app.config");
-            File.WriteAllText(exeConfig, "<?xml version=\"1.0\"?><configuration></configuration>");
-            ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-            map.ExeConfigFilename = exeConfig;
-
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-            config.Sections.Add(ProfilesSection.SECTION_NAME, SectionOfEveryType());
-            config.Save();
-            Assert.Contains("<Profile Name=\"sftp\"", File.ReadAllText(Path.Combine(folder, "dispatcher.config")));
-
-            Configuration reread = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-            ProfilesSection section = (ProfilesSection)reread.GetSection(ProfilesSection.SECTION_NAME);
-            AssertEveryValue(section);
-            Assert.Equal(new object[] { "/logs", 7, "Info" }, new object[] { section.Path, section.KeepLogsFor, section.Verbosity });
         }
     }
 }

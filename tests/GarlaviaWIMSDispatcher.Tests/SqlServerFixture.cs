@@ -60,10 +60,11 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             return utilities;
         }
 
-        public static object Scalar(SqlConnection conn, string sql)
+        public static object Scalar(SqlConnection conn, string sql, params SqlParameter[] parameters)
         {
             using (SqlCommand command = new SqlCommand(sql, conn))
             {
+                command.Parameters.AddRange(parameters);
                 return command.ExecuteScalar();
             }
         }

@@ -121,7 +121,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
                 reading["ID"] = first;
                 reading["reading"] = 9.25;
                 Assert.Equal(first, utilities.UpdateRecord("reading", reading));
-                Assert.Equal(9.25, SqlServer.Scalar(conn, "SELECT reading FROM reading WHERE ID = " + first));
+                Assert.Equal(9.25, SqlServer.Scalar(conn, "SELECT reading FROM reading WHERE ID = @ID", new SqlParameter("@ID", first)));
                 Assert.Equal(-1, utilities.RetreiveRecordID("reading", new Dictionary<string, object> { { "tagFK", 99 } }));
 
                 Assert.True(utilities.DatabaseFull(1));

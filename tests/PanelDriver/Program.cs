@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -12,14 +13,17 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
     /// Opens the configuration panel as Program.Main does and runs the steps read from standard
     /// input, one a line, tab separated: a verb, then name=value settings. A modal dialog that a
     /// step opens is filled in and saved, and a message box is answered (its text printed as
-    /// "box ..."). After each step the panel's state is printed ("row", "logging", "service").
+    /// "box ..."). A service button's step prints how long it took and whether the dispatcher
+    /// that ran before it still runs ("pressed"). After each step the panel's state is printed
+    /// ("row", "logging", "service").
     /// </summary>
     static class Program
     {
         private static ConfigurationPanel panel;
         private static Dictionary<string, string> settings;
         private static string answer;
-        private static HashSet<Form> handled = new HashSet<Form>();
+        private static HashSet<Form> filled = new HashSet<Form>();
+        private static HashSet<Form> saved = new HashSet<Form>();
 
         [STAThread]
         static int Main()
@@ -101,7 +105,12 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             }
             else if (verb != "state")
             {
+                // the process named in the ServiceController stand-in's lock file
+                string lockFile = Path.Combine(Path.GetTempPath(), "GarlaviaWIMSDispatcher.lock");
+                string before = File.Exists(lockFile) ? File.ReadAllText(lockFile).Trim() : "none";
+                DateTime start = DateTime.Now;
                 Press(Find<Button>(panel, "btnService" + verb));
+                Console.WriteLine("pressed " + verb + " " + (int)(DateTime.Now - start).TotalSeconds + " " + Directory.Exists("/proc/" + before));
             }
             Pump(1200);
         }
@@ -111,6 +120,13 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         /// </summary>
         private static void Press(Button button)
         {
+            ShowTab(button);
+            Pump(100);
+            button.PerformClick();
+        }
+
+        private static Button ShowTab(Button button)
+        {
             for (Control parent = button.Parent; parent != null; parent = parent.Parent)
             {
                 if (parent is TabPage)
@@ -118,16 +134,17 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
                     ((TabControl)parent.Parent).SelectedTab = (TabPage)parent;
                 }
             }
-            Pump(100);
-            button.PerformClick();
+            return button;
         }
 
         /// <summary>
-        /// Fills in and saves an Add/Edit Profile dialog, once; answers message boxes.
+        /// Fills in and saves an Add/Edit Profile dialog, once, after its translation list is
+        /// edited when the step has a "translation" (from&gt;to); answers message boxes.
         /// </summary>
         private static void AnswerDialogs(object sender, EventArgs e)
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            // the dialog opened last first
+            foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToList())
             {
                 if (form.GetType().Name == "MessageBoxForm")
                 {
@@ -135,17 +152,34 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
                     Click(form.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == answer));
                     return;
                 }
-                AddEditProfile dialog = form as AddEditProfile;
-                if (dialog != null && handled.Add(dialog))
+                if (form is WIMSCacheNameTranslation)
                 {
-                    FillProfile(dialog);
-                    Click(Find<Button>(dialog, "btnSave"));
+                    Find<DataGridView>(form, "dgridTranslations").Rows.Add(Setting("translation").Split('>'));
+                    settings.Remove("translation");
+                    Click(Find<Button>(form, "btnOK"));
+                    return;
+                }
+                AddEditProfile dialog = form as AddEditProfile;
+                if (dialog != null && saved.Contains(dialog))
+                {
+                    // still open after Save: a check failed
+                    Click(Find<Button>(dialog, "btnCancel"));
                     return;
                 }
                 if (dialog != null)
                 {
-                    // still open after Save: a check failed
-                    Click(Find<Button>(dialog, "btnCancel"));
+                    if (filled.Add(dialog))
+                    {
+                        FillProfile(dialog);
+                    }
+                    if (Setting("translation") != null)
+                    {
+                        Click(ShowTab(Find<Button>(dialog, "btnEditTranslations")));
+                        return;
+                    }
+                    saved.Add(dialog);
+                    Click(Find<Button>(dialog, "btnSave"));
+                    return;
                 }
             }
         }
