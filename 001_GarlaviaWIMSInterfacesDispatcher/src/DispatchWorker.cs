@@ -209,8 +209,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             {
                 try
                 {
-                    KeepWorking = true;
-
                     owningThread = Thread.CurrentThread;
 
                     // Signals waiters that OwningThread is now set.
@@ -274,6 +272,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                         catch (Exception e)
                         {
                             Logger.Error("Could not login to target. Error Returned: " + e.Message);
+                            SourceWorker.LogOut();
                             break;
                         }
                         Logger.Info("Sucessfully Logged In.");
@@ -415,9 +414,13 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                         // The work thread sleeps PollRate between passes regardless of the timer.
                         Thread.Sleep(sleepTime);
                     }
+                    // A failed ping or login ends the pass above; the connect cycle starts again
+                    // after PollRate.
+                    Thread.Sleep(TimeSpan.FromSeconds(myProfileConfig.PollRate));
                 }
                 catch (ThreadAbortException) // the thread is getting aborted
                 {
+                    pollTimer.Dispose();
                 }
                 catch (Exception e) // unexcepted error, report it then place thread back in loop
                 {
@@ -427,6 +430,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                     Thread.Sleep(20000);
                 }
             }
+            pollTimer.Dispose();
         }
     }
 }

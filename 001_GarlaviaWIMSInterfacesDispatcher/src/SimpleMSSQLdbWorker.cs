@@ -8,6 +8,7 @@ using log4net;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 
 namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
@@ -215,10 +216,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             records_updated = 0;
 
             #region Load Stream
-            byte[] r = new byte[streamToPush.Length];
-            // A single Read call is assumed to fill the buffer, and the cast limits files to
-            // int.MaxValue bytes.
-            streamToPush.Read(r, 0, (int)streamToPush.Length);
+            // The cast limits files to int.MaxValue bytes.
+            byte[] r = new BinaryReader(streamToPush).ReadBytes((int)streamToPush.Length);
             string s = System.Text.Encoding.UTF8.GetString(r);
             #endregion
             #region Load Xml
@@ -372,7 +371,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
                     // Readings whose tag is not an int or value not a double are skipped silently;
                     // they show up only as the skipped count.
-                    if (int.TryParse(xx.tag_id, out tagNum) && double.TryParse(xx.value, out curValue))
+                    if (int.TryParse(xx.tag_id, out tagNum) && double.TryParse(xx.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out curValue))
                     {
                         inDB = false;
                         // The site ID becomes a bracket-quoted table name; doubling ] keeps it one

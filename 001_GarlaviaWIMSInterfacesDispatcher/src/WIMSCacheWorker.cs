@@ -144,8 +144,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 throw new Exception("The cache holds more than " + myConfig.MaxRecords + " readings. File " + FileName + " is left at the source.");
             }
 
-            byte[] buffer = new byte[streamToPush.Length];
-            streamToPush.Read(buffer, 0, (int)streamToPush.Length);
+            byte[] buffer = new BinaryReader(streamToPush).ReadBytes((int)streamToPush.Length);
             Chilkat.Xml xml = new Chilkat.Xml();
             if (!xml.LoadXml(Encoding.UTF8.GetString(buffer)) || xml.GetChildWithTag("data") == null)
             {

@@ -316,6 +316,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             {
                 MessageBox.Show("Unhandled Exception in AddEditProfiles.Populate. Exception message: " + exc.Message);
                 Close();
+                throw;
             }
 
 
@@ -347,6 +348,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             foreach (UserControl control in panelSource.Controls)
             {
                 panelSource.Controls.Remove(control);
+                control.Dispose();
             }
 
             // Populating the panel to house the selected configManager
@@ -374,6 +376,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             foreach (UserControl control in panelTarget.Controls)
             {
                 panelTarget.Controls.Remove(control);
+                control.Dispose();
             }
 
             // Populating the panel to house the selected configManager
@@ -458,12 +461,14 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
         private void btnArchiveBrowser_Click(object sender, System.EventArgs e)
         {
-            FolderBrowserDialog fbd = new FolderBrowserDialog();
-            fbd.ShowDialog();
-            // A cancelled dialog or a folder that does not exist leaves the text box unchanged.
-            if (Directory.Exists(fbd.SelectedPath))
+            using (FolderBrowserDialog fbd = new FolderBrowserDialog())
             {
-                txtArchivePath.Text = fbd.SelectedPath;
+                fbd.ShowDialog();
+                // A cancelled dialog or a folder that does not exist leaves the text box unchanged.
+                if (Directory.Exists(fbd.SelectedPath))
+                {
+                    txtArchivePath.Text = fbd.SelectedPath;
+                }
             }
         }
 

@@ -67,22 +67,24 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 //information schema is saved in the sys.tables table.
                 string SQL = "SELECT name FROM sys.tables WHERE name = @name ";
                 //Create a command and connect it to the database connection
-                SqlCommand Command = new SqlCommand();
-                Command.Connection = _conn;
-                Command.CommandText = SQL;
-                // A null name becomes DBNull, and "name = NULL" matches no row, so the result is
-                // false.
-                Command.Parameters.Add(new SqlParameter("@name", (object)name ?? DBNull.Value));
-                // ExecuteScalar returns null when no row matches, and the cast lets null through.
-                // sys.tables lists user tables of the current database in every schema.
-                string result = (string)Command.ExecuteScalar();
-                if (result != null)//query returns nothing, easy way to see if table exists
+                using (SqlCommand Command = new SqlCommand())
                 {
-                    return true;
-                }
-                else
-                {
-                    return false;
+                    Command.Connection = _conn;
+                    Command.CommandText = SQL;
+                    // A null name becomes DBNull, and "name = NULL" matches no row, so the result is
+                    // false.
+                    Command.Parameters.Add(new SqlParameter("@name", (object)name ?? DBNull.Value));
+                    // ExecuteScalar returns null when no row matches, and the cast lets null through.
+                    // sys.tables lists user tables of the current database in every schema.
+                    string result = (string)Command.ExecuteScalar();
+                    if (result != null)//query returns nothing, easy way to see if table exists
+                    {
+                        return true;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                 }
             }
             else
@@ -302,8 +304,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// <returns>int value for the new or updated ident for success or -1 if error.</returns>
         public int UpdateRecord(string tableName, Dictionary<string, object> data)
         {
-            // Stays "-1" unless the data holds an ID entry. In that case the statement targets
-            // [ID] = -1 and -1 is returned.
+            // Stays "-1" unless the data holds an ID entry. Without one no statement runs and -1
+            // is returned.
             string ID = "-1";
             string out1 = string.Empty;
             string strUpdate = "UPDATE [" + tableName.Trim() + "] SET <setList> WHERE [ID] = ";
@@ -338,7 +340,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                         }
                     }
                     //continue forward if we have an ID
-                    if (ID != string.Empty)
+                    if (ID != "-1")
                     {
                         //remove the last "," out of the string
                         setList = setList.Substring(0, setList.Length - 1);
@@ -526,20 +528,22 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                     // A missing row or unparsable text gives -1.
                     string strQ = "SELECT Value FROM settings WHERE [key] = '" + this.maxReadingKEYValue + "' ";
                     //Create a command and connect it to the database connection
-                    SqlCommand command = new SqlCommand();
-                    command.Connection = _conn;
-                    //Save the query to the command
-                    command.CommandText = strQ;
-                    command.CommandType = CommandType.Text;
+                    using (SqlCommand command = new SqlCommand())
+                    {
+                        command.Connection = _conn;
+                        //Save the query to the command
+                        command.CommandText = strQ;
+                        command.CommandType = CommandType.Text;
 
-                    //Execute the query and save the returned value
-                    object returnObj = command.ExecuteScalar();
+                        //Execute the query and save the returned value
+                        object returnObj = command.ExecuteScalar();
 
-                    //Convert the returnObj into our long result
-                    if (returnObj == null)
-                    { ID = -1; }
-                    else if (!long.TryParse(returnObj.ToString(), out ID))
-                    { ID = -1; }
+                        //Convert the returnObj into our long result
+                        if (returnObj == null)
+                        { ID = -1; }
+                        else if (!long.TryParse(returnObj.ToString(), out ID))
+                        { ID = -1; }
+                    }
                 }
             }
             catch (Exception)

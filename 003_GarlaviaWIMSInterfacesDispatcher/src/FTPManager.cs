@@ -116,10 +116,9 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 throw new VerifyFailedException("Please verify that the Port is correct and filled out.", ex);
             }
 
-            // Zero passes this check; only negative values fail.
-            if (port < 0)
+            if (port < 1 || port > 65535)
             {
-                throw new VerifyFailedException("Please verify that the Port is correct and filled out. Got a port that is less than 0.");
+                throw new VerifyFailedException("Please verify that the Port is correct and filled out. Got a port that is not between 1 and 65535.");
             }
 
             //let's check if the username has been filled in

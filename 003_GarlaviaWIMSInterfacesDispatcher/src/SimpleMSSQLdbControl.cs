@@ -514,17 +514,18 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 python.UseUTC = UseUTC;
                 python.Dbname = Dbname;
 
-                SqlConnection conn;
-                conn = manager.CacheConnection(python);
-                // A connection counts as made only when it is open and the manager reports no
-                // error text.
-                if ((conn.State == ConnectionState.Open) && (manager.ManagerError == string.Empty))
+                using (SqlConnection conn = manager.CacheConnection(python))
                 {
-                    MessageBox.Show("Connection Made");
-                }
-                else
-                {
-                    MessageBox.Show("Connection Failed: " + manager.ManagerError);
+                    // A connection counts as made only when it is open and the manager reports no
+                    // error text.
+                    if ((conn.State == ConnectionState.Open) && (manager.ManagerError == string.Empty))
+                    {
+                        MessageBox.Show("Connection Made");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Connection Failed: " + manager.ManagerError);
+                    }
                 }
             }
             catch (Exception ex)
@@ -615,24 +616,26 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             python.ProfileName = "";
             python.ProfileID = 1;
 
-            SqlConnection conn = manager.CacheConnection(python);
-            // Only the connection state is checked here; ManagerError is not consulted.
-            if (conn.State == ConnectionState.Open)
+            using (SqlConnection conn = manager.CacheConnection(python))
             {
-                dbUtil.conn = conn;
-                if (dbUtil.CreateCache())
+                // Only the connection state is checked here; ManagerError is not consulted.
+                if (conn.State == ConnectionState.Open)
                 {
-                    MessageBox.Show("Cache Created.", "Success");
+                    dbUtil.conn = conn;
+                    if (dbUtil.CreateCache())
+                    {
+                        MessageBox.Show("Cache Created.", "Success");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Cache not created. All tables must not exist for this process to succeed.", "Problem Encountered");
+                    }
+
                 }
                 else
                 {
-                    MessageBox.Show("Cache not created. All tables must not exist for this process to succeed.", "Problem Encountered");
+                    MessageBox.Show("Connection to database failed - unknown reason.", "Problem Encountered");
                 }
-
-            }
-            else
-            {
-                MessageBox.Show("Connection to database failed - unknown reason.", "Problem Encountered");
             }
         }
 
@@ -651,8 +654,8 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         }
 
         /// <summary>
-        /// The stream must report its Length, because the whole content is read in one call and
-        /// decoded as UTF-8.
+        /// The stream must report its Length, because the whole content is read into one buffer
+        /// and decoded as UTF-8.
         /// </summary>
         public void PushFile(Stream streamToPush, string filepath)
         {
@@ -674,134 +677,139 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             // closing message.
             if (manager.CheckProfile(_WIMScacheElement, false) == RecordStatus.verified)
             {
-                SqlConnection conn = manager.CacheConnection(_WIMScacheElement);
-                Dictionary<string, object> profileFields = SetupProfileFields();
-                Dictionary<string, object> serverFields = SetupServerFields();
-                Dictionary<string, object> tagFields = SetupTagFields();
-                Dictionary<string, object> batchFields = SetupBatchFields();
-                Dictionary<string, object> readingFields = SetupReadingFields();
-
-                string currentServer = string.Empty;
-                string currentTag = string.Empty;
-                int profileFK = 0;
-                int serverFK = 0;
-                int tagFK = 0;
-                int batchFK = 0;
-                int readingFK = 0;
-
-                dbUtil.conn = conn;
-                profileFields["uniqueName"] = _WIMScacheElement.ProfileName;
-                // The profile row is found by its unique name, and its ID becomes profileFK for
-                // every server row.
-                profileFK = dbUtil.RetreiveRecordID("profile", profileFields);
-
-                batchFields["dateStamp"] = DateTime.Now;
-                batchFields["batchNumber"] = dbUtil.NewBatchNumber;
-                // One batch row is created per import. Each reading that is added or updated
-                // carries this batchFK.
-                batchFK = dbUtil.AddRecord("batch", batchFields);
-
-                Chilkat.Xml xml = new Chilkat.Xml();
-
-                // place content of stream into buffer
-                byte[] buffer = new byte[streamToPush.Length];
-                streamToPush.Read(buffer, 0, (int)streamToPush.Length);
-                string xmlContent = Encoding.UTF8.GetString(buffer);
-
-                // load xml from string buffer
-                xml.LoadXml(xmlContent);
-                
-                // The expected nesting is data, then s (with s_id and s_d), then t (with t_id and
-                // t_d), then r (with d and v). Each level is walked through NextSibling.
-                Chilkat.Xml root = xml.GetChildWithTag("data");
-                for (Chilkat.Xml server = root.GetChildWithTag("s"); server != null; server = server.NextSibling())
+                using (SqlConnection conn = manager.CacheConnection(_WIMScacheElement))
                 {
-                    Chilkat.Xml tag;
-                    Chilkat.Xml reading;
+                    Dictionary<string, object> profileFields = SetupProfileFields();
+                    Dictionary<string, object> serverFields = SetupServerFields();
+                    Dictionary<string, object> tagFields = SetupTagFields();
+                    Dictionary<string, object> batchFields = SetupBatchFields();
+                    Dictionary<string, object> readingFields = SetupReadingFields();
 
-                    Chilkat.Xml sID = server.GetChildWithTag("s_id");
+                    string currentServer = string.Empty;
+                    string currentTag = string.Empty;
+                    int profileFK = 0;
+                    int serverFK = 0;
+                    int tagFK = 0;
+                    int batchFK = 0;
+                    int readingFK = 0;
 
-                    // The server row is looked up only when s_id differs from the previous server
-                    // element, so repeated ids reuse serverFK. A result of -1 means not found.
-                    if (currentServer != sID.Content)
-                    {
-                        currentServer = sID.Content;
-                        // The description is null for the lookup and is filled from s_d only when
-                        // a new row is added.
-                        serverFields["description"] = null;
-                        serverFields["name"] = currentServer;
-                        serverFields["profileFK"] = profileFK;
-                        serverFK = dbUtil.RetreiveRecordID("server", serverFields);
+                    dbUtil.conn = conn;
+                    profileFields["uniqueName"] = _WIMScacheElement.ProfileName;
+                    // The profile row is found by its unique name, and its ID becomes profileFK for
+                    // every server row.
+                    profileFK = dbUtil.RetreiveRecordID("profile", profileFields);
 
-                        if (serverFK == -1)
-                        {
-                            serverFields["description"] = server.GetChildWithTag("s_d").Content;
-                            serverFK = dbUtil.AddRecord("server", serverFields);
-                        }
-                    }
+                    batchFields["dateStamp"] = DateTime.Now;
+                    batchFields["batchNumber"] = dbUtil.NewBatchNumber;
+                    // One batch row is created per import. Each reading that is added or updated
+                    // carries this batchFK.
+                    batchFK = dbUtil.AddRecord("batch", batchFields);
+
+                    Chilkat.Xml xml = new Chilkat.Xml();
+
+                    // place content of stream into buffer
+                    byte[] buffer = new BinaryReader(streamToPush).ReadBytes((int)streamToPush.Length);
+                    string xmlContent = Encoding.UTF8.GetString(buffer);
+
+                    // load xml from string buffer
+                    xml.LoadXml(xmlContent);
                 
-                    for (tag = server.GetChildWithTag("t"); tag != null; tag = tag.NextSibling())
+                    // The expected nesting is data, then s (with s_id and s_d), then t (with t_id and
+                    // t_d), then r (with d and v). Each level is walked through NextSibling.
+                    Chilkat.Xml root = xml.GetChildWithTag("data");
+                    for (Chilkat.Xml server = root.GetChildWithTag("s"); server != null; server = server.NextSibling())
                     {
-                        if (currentTag != tag.GetChildWithTag("t_id").Content)
+                        Chilkat.Xml tag;
+                        Chilkat.Xml reading;
+
+                        Chilkat.Xml sID = server.GetChildWithTag("s_id");
+
+                        // The server row is looked up only when s_id differs from the previous server
+                        // element, so repeated ids reuse serverFK. A result of -1 means not found.
+                        if (currentServer != sID.Content)
                         {
-                            currentTag = tag.GetChildWithTag("t_id").Content;
-                            tagFields["tag"] = currentTag;
-                            tagFields["serverFK"] = serverFK;
-                            tagFK = dbUtil.RetreiveRecordID("tag", tagFields);
-                            
-                            // A missing tag row is added with its t_d description. Otherwise the
-                            // looked-up tagFK is kept.
-                            if (tagFK == -1)
+                            currentServer = sID.Content;
+                            // The description is null for the lookup and is filled from s_d only when
+                            // a new row is added.
+                            serverFields["description"] = null;
+                            serverFields["name"] = currentServer;
+                            serverFields["profileFK"] = profileFK;
+                            serverFK = dbUtil.RetreiveRecordID("server", serverFields);
+
+                            if (serverFK == -1)
                             {
-                                tagFields["description"] = tag.GetChildWithTag("t_d").Content;
-                                tagFK = dbUtil.AddRecord("tag", tagFields);
+                                serverFields["description"] = server.GetChildWithTag("s_d").Content;
+                                serverFK = dbUtil.AddRecord("server", serverFields);
                             }
                         }
-                    
-                        for(reading = tag.GetChildWithTag("r"); reading != null; reading = reading.NextSibling())
+                
+                        // Each server element looks its tags up again, under its own server row.
+                        currentTag = string.Empty;
+                        for (tag = server.GetChildWithTag("t"); tag != null; tag = tag.NextSibling())
                         {
-                            // The reading value and batchFK are cleared before the lookup and
-                            // filled only after it, so they are not part of the match.
-                            readingFields["reading"] = null;
-                            readingFields["batchFK"] = null;
-                            readingFields["tagFK"] = tagFK;
-
-                            DateTimeStyles style;
-                            // A trailing "Z" marks UTC. With AdjustToUniversal, "10:30:45Z" stays
-                            // 10:30:45 UTC; without the "Z", the text is taken as local time.
-                            if (reading.GetChildWithTag("d").Content.EndsWith("Z"))
+                            if (currentTag != tag.GetChildWithTag("t_id").Content)
                             {
-                                style = DateTimeStyles.AdjustToUniversal;
+                                currentTag = tag.GetChildWithTag("t_id").Content;
+                                tagFields["tag"] = currentTag;
+                                tagFields["serverFK"] = serverFK;
+                                // The description is null for the lookup, as for the server.
+                                tagFields["description"] = null;
+                                tagFK = dbUtil.RetreiveRecordID("tag", tagFields);
+                            
+                                // A missing tag row is added with its t_d description. Otherwise the
+                                // looked-up tagFK is kept.
+                                if (tagFK == -1)
+                                {
+                                    tagFields["description"] = tag.GetChildWithTag("t_d").Content;
+                                    tagFK = dbUtil.AddRecord("tag", tagFields);
+                                }
                             }
-                            else
+                    
+                            for(reading = tag.GetChildWithTag("r"); reading != null; reading = reading.NextSibling())
                             {
-                                style = DateTimeStyles.AssumeLocal;
-                            }
+                                // The reading value and batchFK are cleared before the lookup and
+                                // filled only after it, so they are not part of the match.
+                                readingFields["reading"] = null;
+                                readingFields["batchFK"] = null;
+                                readingFields["tagFK"] = tagFK;
 
-                            // The stamp is stored as culture-formatted text cut to minutes, not as
-                            // a DateTime.
-                            readingFields["dateStamp"] = this.TruncateToMinutesOnly(
-                                DateTime.Parse(
-                                reading.GetChildWithTag("d").Content,
-                                System.Globalization.CultureInfo.CurrentUICulture,
-                                style)); 
+                                DateTimeStyles style;
+                                // A trailing "Z" marks UTC. With AdjustToUniversal, "10:30:45Z" stays
+                                // 10:30:45 UTC; without the "Z", the text is taken as local time.
+                                if (reading.GetChildWithTag("d").Content.EndsWith("Z"))
+                                {
+                                    style = DateTimeStyles.AdjustToUniversal;
+                                }
+                                else
+                                {
+                                    style = DateTimeStyles.AssumeLocal;
+                                }
 
-                            readingFK = dbUtil.RetreiveRecordID("reading", readingFields);
+                                // The stamp is stored as culture-formatted text cut to minutes, not as
+                                // a DateTime.
+                                readingFields["dateStamp"] = this.TruncateToMinutesOnly(
+                                    DateTime.Parse(
+                                    reading.GetChildWithTag("d").Content,
+                                    System.Globalization.CultureInfo.CurrentUICulture,
+                                    style)); 
 
-                            readingFields["reading"] = reading.GetChildWithTag("v").Content;
-                            readingFields["batchFK"] = batchFK;
+                                readingFK = dbUtil.RetreiveRecordID("reading", readingFields);
 
-                            if (readingFK == -1)
-                            {
-                                readingFK = dbUtil.AddRecord("reading", readingFields);
-                            }
-                            else
-                            {
-                                // ID is set only for the update and cleared afterwards, so the
-                                // next reading's lookup does not carry it.
-                                readingFields["ID"] = readingFK;
-                                readingFK = dbUtil.UpdateRecord("reading", readingFields);
-                                readingFields["ID"] = null;
+                                readingFields["reading"] = reading.GetChildWithTag("v").Content;
+                                readingFields["batchFK"] = batchFK;
+
+                                if (readingFK == -1)
+                                {
+                                    readingFK = dbUtil.AddRecord("reading", readingFields);
+                                }
+                                else
+                                {
+                                    // ID is set only for the update and cleared afterwards, so the
+                                    // next reading's lookup does not carry it.
+                                    readingFields["ID"] = readingFK;
+                                    readingFK = dbUtil.UpdateRecord("reading", readingFields);
+                                    readingFields["ID"] = null;
+                                }
                             }
                         }
                     }
@@ -931,13 +939,14 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// </summary>
         private void btnEditTranslations_Click(object sender, EventArgs e)
         {
-            WIMSCacheNameTranslation dialog = new WIMSCacheNameTranslation();
-            
-            dialog.TranslationListInXML = translationListXML; 
-            dialog.ShowDialog(this);
-            if (!dialog.Canceled)
+            using (WIMSCacheNameTranslation dialog = new WIMSCacheNameTranslation())
             {
-                translationListXML = dialog.TranslationListInXML;
+                dialog.TranslationListInXML = translationListXML; 
+                dialog.ShowDialog(this);
+                if (!dialog.Canceled)
+                {
+                    translationListXML = dialog.TranslationListInXML;
+                }
             }
         }
     }

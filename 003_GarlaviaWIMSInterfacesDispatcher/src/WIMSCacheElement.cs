@@ -139,6 +139,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
          // Each value is written through the copy's setter, so the copy keeps its own property
          // values and later changes to either element do not affect the other.
          WIMSCacheElement Copy = new WIMSCacheElement();
+          Copy.ConnectionString = ConnectionString;
           Copy.IP = IP;
           Copy.Dbname = Dbname;
           Copy.Password = Password;

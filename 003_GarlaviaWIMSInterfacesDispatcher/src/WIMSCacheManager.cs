@@ -223,52 +223,53 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 // Cleared first so that only a failure from this call is reported. CacheConnection
                 // overwrites it if the open fails.
                 ManagerError = String.Empty;
-                SqlConnection conn = CacheConnection(element);
-
-                if (conn.State == ConnectionState.Open)
+                using (SqlConnection conn = CacheConnection(element))
                 {
-                    DatabaseUtilities dbU = new DatabaseUtilities();
-                    dbU.conn = conn;
-                    dbU.Logger = Logger;
+                    if (conn.State == ConnectionState.Open)
+                    {
+                        DatabaseUtilities dbU = new DatabaseUtilities();
+                        dbU.conn = conn;
+                        dbU.Logger = Logger;
 
-                    Dictionary<string, object> recordData = new Dictionary<string, object>();
-                    recordData.Add("uniqueName", element.ProfileName);
-                    result = dbU.RetreiveRecordID("profile", recordData);
-                    // Records the lookup result even when it is -1 or does not match
-                    // element.ProfileID.
-                    this.FoundProfileID = result;
-                    if ((result == -1) && (addIfDoesNotExist == true))
-                    {
-                        // The ID of the new row is written back into element.ProfileID. The
-                        // returned status is added only when that ID is 0 or more; otherwise it
-                        // stays error.
-                        result = dbU.AddRecord("profile", recordData);
-                        if (result > -1)
+                        Dictionary<string, object> recordData = new Dictionary<string, object>();
+                        recordData.Add("uniqueName", element.ProfileName);
+                        result = dbU.RetreiveRecordID("profile", recordData);
+                        // Records the lookup result even when it is -1 or does not match
+                        // element.ProfileID.
+                        this.FoundProfileID = result;
+                        if ((result == -1) && (addIfDoesNotExist == true))
                         {
-                            status = RecordStatus.added;
-                            element.ProfileID = result;
+                            // The ID of the new row is written back into element.ProfileID. The
+                            // returned status is added only when that ID is 0 or more; otherwise it
+                            // stays error.
+                            result = dbU.AddRecord("profile", recordData);
+                            if (result > -1)
+                            {
+                                status = RecordStatus.added;
+                                element.ProfileID = result;
+                            }
                         }
-                    }
-                    else if (result > -1)
-                    {
-                        // A row with the same uniqueName but a different ID than the stored
-                        // ProfileID is reported as exists, not verified.
-                        if (result == element.ProfileID)
+                        else if (result > -1)
                         {
-                            status = RecordStatus.verified;
+                            // A row with the same uniqueName but a different ID than the stored
+                            // ProfileID is reported as exists, not verified.
+                            if (result == element.ProfileID)
+                            {
+                                status = RecordStatus.verified;
+                            }
+                            else
+                            {
+                                //A different record with the same name was found
+                                status = RecordStatus.exists;
+                            }
                         }
                         else
                         {
-                            //A different record with the same name was found
-                            status = RecordStatus.exists;
+                            status = RecordStatus.doesNotExist;
                         }
-                    }
-                    else
-                    {
-                        status = RecordStatus.doesNotExist;
-                    }
 
-                }//end if conn.state
+                    }//end if conn.state
+                }
             }
             catch (Exception ex)
             {
@@ -285,14 +286,15 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         private long GetMaxRecords(WIMSCacheElement element)
         {
             long result = -1;
-            SqlConnection conn = CacheConnection(element);
-
-            if (conn.State == ConnectionState.Open)
+            using (SqlConnection conn = CacheConnection(element))
             {
-                DatabaseUtilities dbU = new DatabaseUtilities();
-                dbU.conn = conn;
-                dbU.Logger = Logger;
-                result = dbU.GetMaxReadingRecords();
+                if (conn.State == ConnectionState.Open)
+                {
+                    DatabaseUtilities dbU = new DatabaseUtilities();
+                    dbU.conn = conn;
+                    dbU.Logger = Logger;
+                    result = dbU.GetMaxReadingRecords();
+                }
             }
             return result;
         }
@@ -303,14 +305,15 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// </summary>
         private void SaveMaxRecords(WIMSCacheElement element)
         {
-            SqlConnection conn = CacheConnection(element);
-
-            if (conn.State == ConnectionState.Open)
+            using (SqlConnection conn = CacheConnection(element))
             {
-                DatabaseUtilities dbU = new DatabaseUtilities();
-                dbU.conn = conn;
-                dbU.Logger = Logger;
-                dbU.SaveMaxReadingRecords(element.MaxRecords);
+                if (conn.State == ConnectionState.Open)
+                {
+                    DatabaseUtilities dbU = new DatabaseUtilities();
+                    dbU.conn = conn;
+                    dbU.Logger = Logger;
+                    dbU.SaveMaxReadingRecords(element.MaxRecords);
+                }
             }
         }
 
