@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config.CustomTargets.DB;
@@ -81,7 +82,18 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
                 Dispatch.Write(source, "second.xml", Readings("site1", "10", "2026-01-02T03:04:05Z", "9.5"), DateTime.Now.AddMinutes(-1));
                 Dispatch.Write(source, "third.xml", Readings("nosuchsite", "10", "2026-01-02T03:04:05Z", "1"), DateTime.Now);
 
-                Dispatch.Run(() => !File.Exists(Path.Combine(source, "second.xml")), profile);
+                // The dispatcher's threads take the culture of the thread that starts them; this
+                // one writes 9,5 for 9.5.
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    Dispatch.Run(() => !File.Exists(Path.Combine(source, "second.xml")), profile);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
 
                 Assert.Equal(new[] { Path.Combine(source, "third.xml") }, Directory.GetFiles(source));
                 Assert.Equal(2, Convert.ToInt32(SqlServer.Scalar(conn, "SELECT COUNT(*) FROM site1")));

@@ -29,7 +29,15 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
         /// </summary>
         public static bool Logged(ProfileElement profile, string text)
         {
-            return Log.GetEvents().Any(e => e.LoggerName == profile.Name && (e.RenderedMessage + e.GetExceptionString()).Contains(text));
+            return Count(profile, text) > 0;
+        }
+
+        /// <summary>
+        /// How many times the profile has logged the text, with the error it logged.
+        /// </summary>
+        public static int Count(ProfileElement profile, string text)
+        {
+            return Log.GetEvents().Count(e => e.LoggerName == profile.Name && (e.RenderedMessage + e.GetExceptionString()).Contains(text));
         }
 
         /// <summary>

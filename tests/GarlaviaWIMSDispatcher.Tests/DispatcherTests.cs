@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
 using Xunit;
 
@@ -19,8 +22,19 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             Dispatch.Write(source, "a_new.xml", "<new />", DateTime.Now.AddHours(-1));
             Dispatch.Write(source, "notes.txt", "not moved", DateTime.Now.AddHours(-3));
             string stamp = DateTime.Now.ToString("_yyyyMMdd");
+            // A profile whose target cannot be pinged tries again once each PollRate (1 s).
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            closed.Stop();
+            TargetElement unreachable = Ftp("");
+            unreachable.FTP.Port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            ProfileElement waiting = Dispatch.Profile(Dispatch.Folder(out string unsent), unreachable);
+            Stopwatch run = Stopwatch.StartNew();
 
-            Dispatch.Run(() => Directory.GetFiles(target).Length == 2, profile);
+            Dispatch.Run(() => Directory.GetFiles(target).Length == 2, profile, waiting);
+
+            Assert.True(Dispatch.Logged(waiting, "Target could not be pinged."));
+            Assert.InRange(Dispatch.Count(waiting, "Attempting to ping source."), 1, run.Elapsed.TotalSeconds + 2);
 
             FileInfo old = new FileInfo(Path.Combine(target, "b_old" + stamp + ".xml"));
             FileInfo young = new FileInfo(Path.Combine(target, "a_new" + stamp + ".xml"));

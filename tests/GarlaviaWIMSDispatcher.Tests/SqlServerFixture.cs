@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
 
 namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
@@ -58,6 +63,29 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             utilities.conn = conn;
             utilities.Logger = log4net.LogManager.GetLogger("tests");
             return utilities;
+        }
+
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        /// <summary>
+        /// Counts this process's open connections to the SQL Server stand-in.
+        /// </summary>
+        public static int OpenConnections()
+        {
+            HashSet<string> sockets = new HashSet<string>();
+            byte[] link = new byte[64];
+            foreach (string fd in Directory.GetFiles("/proc/self/fd"))
+            {
+                int length = readlink(fd, link, link.Length);
+                if (length > 0)
+                {
+                    sockets.Add(Encoding.ASCII.GetString(link, 0, length));
+                }
+            }
+            string port = ":" + int.Parse(Host.Split(',')[1]).ToString("X4");
+            return File.ReadAllLines("/proc/net/tcp").Skip(1).Select(line => line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Count(f => f[2].EndsWith(port) && f[3] == "01" && sockets.Contains("socket:[" + f[9] + "]"));
         }
 
         public static object Scalar(SqlConnection conn, string sql, params SqlParameter[] parameters)

@@ -100,6 +100,16 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             saved.WIMSCache.MaxRecords = 10;
             SimpleMSSQLdbControl loaded = (SimpleMSSQLdbControl)new WIMSCacheManager().Load(saved);
             Assert.Equal(2500, loaded.MaxRecords);
+
+            // Load, Verify and Save give their connections back to the pool, which keeps reusing one.
+            int open = SqlServer.OpenConnections();
+            for (int i = 0; i < 100; i++)
+            {
+                manager.Load(saved);
+                manager.Verify();
+                manager.Save();
+            }
+            Assert.InRange(SqlServer.OpenConnections(), 0, open + 5);
         }
 
         [Fact]
