@@ -28,7 +28,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Tests
             closed.Stop();
             TargetElement unreachable = Ftp("");
             unreachable.FTP.Port = ((IPEndPoint)closed.LocalEndpoint).Port;
-            ProfileElement waiting = Dispatch.Profile(Dispatch.Folder(out string unsent), unreachable);
+            ProfileElement waiting = Dispatch.Profile(Dispatch.Folder(out _), unreachable);
             Stopwatch run = Stopwatch.StartNew();
 
             Dispatch.Run(() => Directory.GetFiles(target).Length == 2, profile, waiting);
