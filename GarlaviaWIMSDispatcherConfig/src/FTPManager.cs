@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Windows.Forms;
 using Garlavia.WIMS.Interfaces.Dispatcher.Classes;
 using Garlavia.WIMS.Interfaces.Dispatcher.Config;
@@ -116,7 +117,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 throw new VerifyFailedException("Please verify that the Port is correct and filled out.", ex);
             }
 
-            if (port < 1 || port > 65535)
+            if (port < 1 || port > IPEndPoint.MaxPort)
             {
                 throw new VerifyFailedException("Please verify that the Port is correct and filled out. Got a port that is not between 1 and 65535.");
             }

@@ -36,10 +36,10 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// </summary>
         public ConfigurationElement ElementCopy()
         {
-            FileSystemElement test = new FileSystemElement();
-            test.Directory = Directory;
-            test.FILENAMEDATEFORMAT = FILENAMEDATEFORMAT;
-            return test;
+            FileSystemElement copy = new FileSystemElement();
+            copy.Directory = Directory;
+            copy.FILENAMEDATEFORMAT = FILENAMEDATEFORMAT;
+            return copy;
         }
 	}
 	
@@ -120,14 +120,14 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// </summary>
         public ConfigurationElement ElementCopy()
         {
-            FTPElement test = new FTPElement();
-            test.Port = Port;
-            test.Host = Host;
-            test.UsePassword = UsePassword;
-            test.Password = Password;
-            test.Username = Username;
-            test.FTPPath = FTPPath;
-            return test;
+            FTPElement copy = new FTPElement();
+            copy.Port = Port;
+            copy.Host = Host;
+            copy.UsePassword = UsePassword;
+            copy.Password = Password;
+            copy.Username = Username;
+            copy.FTPPath = FTPPath;
+            return copy;
         }
     }
 	
@@ -228,16 +228,16 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// </summary>
         public ConfigurationElement ElementCopy()
         {
-            SFTPElement test = new SFTPElement();
-            test.IP = IP;
-            test.Port = Port;
-            test.FTPPath =  FTPPath;
-            test.Username = Username;
-            test.Password = Password;
-            test.PK = PK;
-            test.UsePassword = UsePassword;
-            test.UsePK = UsePK;
-            return test;
+            SFTPElement copy = new SFTPElement();
+            copy.IP = IP;
+            copy.Port = Port;
+            copy.FTPPath =  FTPPath;
+            copy.Username = Username;
+            copy.Password = Password;
+            copy.PK = PK;
+            copy.UsePassword = UsePassword;
+            copy.UsePK = UsePK;
+            return copy;
         }
     }
 }

@@ -35,16 +35,16 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             {
                 throw new System.ArgumentNullException("target");
             }
-            FileSystemConfigControl txtRO = new FileSystemConfigControl();
+            FileSystemConfigControl fileSystemControl = new FileSystemConfigControl();
             // Only target is null-checked. target.FileSystem is dereferenced directly.
-            txtRO.WorkingPath = target.FileSystem.Directory;
-            txtRO.FileNameDateFormat = target.FileSystem.FILENAMEDATEFORMAT;
-            txtRO.Location = new Point(0, 0);
-            txtRO.SetAsManagerType(this.ManagerType);
+            fileSystemControl.WorkingPath = target.FileSystem.Directory;
+            fileSystemControl.FileNameDateFormat = target.FileSystem.FILENAMEDATEFORMAT;
+            fileSystemControl.Location = new Point(0, 0);
+            fileSystemControl.SetAsManagerType(this.ManagerType);
             // The control is kept so that Save and Verify read this same instance. Each call to
             // Load or NewControl replaces the previous control.
-            m_myControl = txtRO;
-            return txtRO;
+            m_myControl = fileSystemControl;
+            return fileSystemControl;
         }
         /// <summary>
         /// Called to save the target element configured by this manager to whatever output form the manager provides.
@@ -58,13 +58,13 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 throw new ControlIsNullException("The control for this manager has not been set! The control cannot be saved.");
             }
             this.VerifyControlType(m_myControl.GetType());
-            FileSystemConfigControl txtRO = (FileSystemConfigControl)m_myControl;
+            FileSystemConfigControl fileSystemControl = (FileSystemConfigControl)m_myControl;
             // A new element is built, so only Type, Directory and FILENAMEDATEFORMAT are carried
             // into the result.
             TargetElement retTarg = new TargetElement();
             retTarg.Type = CustomElementType.ToString();
-            retTarg.FileSystem.Directory = txtRO.WorkingPath;
-            retTarg.FileSystem.FILENAMEDATEFORMAT = txtRO.FileNameDateFormat;
+            retTarg.FileSystem.Directory = fileSystemControl.WorkingPath;
+            retTarg.FileSystem.FILENAMEDATEFORMAT = fileSystemControl.FileNameDateFormat;
             return retTarg;
         }
         /// <summary>
@@ -73,11 +73,11 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /// <returns></returns>
         public override System.Windows.Forms.UserControl NewControl()
         {
-            FileSystemConfigControl txtRO = new FileSystemConfigControl();
-            txtRO.Location = new Point(0, 0);
-            txtRO.SetAsManagerType(this.ManagerType);
-            m_myControl = txtRO;
-            return txtRO;
+            FileSystemConfigControl fileSystemControl = new FileSystemConfigControl();
+            fileSystemControl.Location = new Point(0, 0);
+            fileSystemControl.SetAsManagerType(this.ManagerType);
+            m_myControl = fileSystemControl;
+            return fileSystemControl;
         }
         /// <summary>
         /// The element that this manager writes to the config sections for
@@ -94,10 +94,10 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 throw new ControlIsNullException("The control for this manager has not been set! The control cannot be saved.");
             }
             this.VerifyControlType(m_myControl.GetType());
-            FileSystemConfigControl txtRO = (FileSystemConfigControl)m_myControl;
+            FileSystemConfigControl fileSystemControl = (FileSystemConfigControl)m_myControl;
 
                 //If the directory doesn't exist, we have a major verification problem.
-                if (!System.IO.Directory.Exists(txtRO.WorkingPath))
+                if (!System.IO.Directory.Exists(fileSystemControl.WorkingPath))
                 {
                     //Throw an exception that details the reason the verification failed.
                     throw new VerifyFailedException("Please verify that the Working Directory is filled out and a valid path.");

@@ -505,16 +505,16 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             try
             {
                 WIMSCacheManager manager = new WIMSCacheManager();
-                WIMSCacheElement python = new WIMSCacheElement();
+                WIMSCacheElement cacheElement = new WIMSCacheElement();
 
-                python.IP = HostName;
-                python.Username = UserName;
-                python.Password = Password;
-                python.UsePassword = UsePassord;
-                python.UseUTC = UseUTC;
-                python.Dbname = Dbname;
+                cacheElement.IP = HostName;
+                cacheElement.Username = UserName;
+                cacheElement.Password = Password;
+                cacheElement.UsePassword = UsePassord;
+                cacheElement.UseUTC = UseUTC;
+                cacheElement.Dbname = Dbname;
 
-                using (SqlConnection conn = manager.CacheConnection(python))
+                using (SqlConnection conn = manager.CacheConnection(cacheElement))
                 {
                     // A connection counts as made only when it is open and the manager reports no
                     // error text.
@@ -536,22 +536,22 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
         private void btnRegisterProfile_Click(object sender, EventArgs e)
         {
-            WIMSCacheElement python = new WIMSCacheElement();
+            WIMSCacheElement cacheElement = new WIMSCacheElement();
 
             try
             {
                 WIMSCacheManager manager = new WIMSCacheManager();
-                python.IP = HostName;
-                python.Username = UserName;
-                python.Password = Password;
-                python.UsePassword = UsePassord;
-                python.UseUTC = UseUTC;
-                python.Dbname = Dbname;
-                python.ProfileName = ProfileName;
-                python.ProfileID = ProfileID;
+                cacheElement.IP = HostName;
+                cacheElement.Username = UserName;
+                cacheElement.Password = Password;
+                cacheElement.UsePassword = UsePassord;
+                cacheElement.UseUTC = UseUTC;
+                cacheElement.Dbname = Dbname;
+                cacheElement.ProfileName = ProfileName;
+                cacheElement.ProfileID = ProfileID;
 
                 // this will add it if it does not exists
-                RecordStatus result = manager.CheckProfile(python, true);
+                RecordStatus result = manager.CheckProfile(cacheElement, true);
 
                 switch (result)
                 {
@@ -559,7 +559,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                         {
                             // The new ID is read back from the element that was passed to
                             // CheckProfile.
-                            ProfileID = python.ProfileID;
+                            ProfileID = cacheElement.ProfileID;
                             MessageBox.Show("Registration Successful");
                         }
                         break;
@@ -582,7 +582,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                             string message = "Registration Failed: Profile name already exixts";
 
                             message = message + "\n\nDo you wish to use this profile";
-                            message = message + "\n\n  Name: " + python.ProfileName;
+                            message = message + "\n\n  Name: " + cacheElement.ProfileName;
                             message = message + "\n  ID: " + manager.FoundProfileID;
                             // The found ID is adopted only if the user confirms; otherwise the
                             // displayed ID stays as it was.
@@ -605,18 +605,18 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         {
             DatabaseUtilities dbUtil = new DatabaseUtilities();
             WIMSCacheManager manager = new WIMSCacheManager();
-            WIMSCacheElement python = new WIMSCacheElement();
+            WIMSCacheElement cacheElement = new WIMSCacheElement();
 
-            python.Username = txtUsername.Text;
-            python.Password = txtPassword.Text;
-            python.IP = txtHostName.Text;
-            python.Dbname = txtDbname.Text;
-            python.UsePassword = chkPassword.Checked;
-            python.UseUTC = chkUseUTC.Checked;
-            python.ProfileName = "";
-            python.ProfileID = 1;
+            cacheElement.Username = txtUsername.Text;
+            cacheElement.Password = txtPassword.Text;
+            cacheElement.IP = txtHostName.Text;
+            cacheElement.Dbname = txtDbname.Text;
+            cacheElement.UsePassword = chkPassword.Checked;
+            cacheElement.UseUTC = chkUseUTC.Checked;
+            cacheElement.ProfileName = "";
+            cacheElement.ProfileID = 1;
 
-            using (SqlConnection conn = manager.CacheConnection(python))
+            using (SqlConnection conn = manager.CacheConnection(cacheElement))
             {
                 // Only the connection state is checked here; ManagerError is not consulted.
                 if (conn.State == ConnectionState.Open)
@@ -641,15 +641,12 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
         private void btnTestProcess_Click(object sender, EventArgs e)
         {
-            Stream input = null;
-
             string fn = "C:\\CODE\\GarlaviaWimsDispatcher\\source\\TagPerReading - ZULU.xml";
             // The stream is closed when the using block ends, so PushFile must finish reading it
             // before it returns.
             using (FileStream fs = new FileStream(fn, FileMode.Open))
             {
-                input = fs;
-                PushFile(input, fn);
+                PushFile(fs, fn);
             }
         }
 

@@ -68,8 +68,6 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             }
 
             // Creates a control and loads a target object with it's data:
-            System.Windows.Forms.UserControl tmpControl;
-
             SimpleMSSQLdbControl tmpGenericControl = new SimpleMSSQLdbControl();
 
             tmpGenericControl.HostName = target.WIMSCache.IP;
@@ -106,10 +104,9 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
             tmpGenericControl.Location = new System.Drawing.Point(0, 0);
 
-            tmpControl = tmpGenericControl;
             m_myControl = tmpGenericControl;
 
-            return tmpControl;
+            return tmpGenericControl;
         }
         /// <summary>
         /// Throws ControlIsNullException when neither NewControl nor Load has run. The max record
@@ -198,7 +195,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             }
             // Only an exactly empty host name is rejected here. A null or whitespace name gets
             // past this check.
-            if (((SimpleMSSQLdbControl)this.m_myControl).HostName == string.Empty)
+            if (tmpcontrol.HostName == string.Empty)
             {
                 throw new VerifyFailedException("Please verify that the Connection String is filled out.");
             }

@@ -37,10 +37,9 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config.CustomTargets.DB
         /// </summary>
         public ConfigurationElement ElementCopy()
         {
-            HqwebOpssysElement test = new HqwebOpssysElement();
-            PasswordConverter converter = new PasswordConverter();
-            test.Password = (string)converter.ConvertFrom(null, null, base["Password"]);
-            return test;
+            HqwebOpssysElement copy = new HqwebOpssysElement();
+            copy.Password = Password;
+            return copy;
         }
 
 	}
