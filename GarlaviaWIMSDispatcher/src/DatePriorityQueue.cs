@@ -83,11 +83,11 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         public bool Contains(String value)
         {
             // Linear scan over every file, with ordinal string comparison.
-            foreach(KeyValuePair<DateTime, List<string>> x in my_List)
+            foreach(KeyValuePair<DateTime, List<string>> entry in my_List)
             {
-                foreach(String y in x.Value)
+                foreach(String fileName in entry.Value)
                 {
-                    if (y == value) return true;
+                    if (fileName == value) return true;
                 }
             }
 

@@ -185,7 +185,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         /**
          *  The function: RefreshFileList: Asks the source worker to detect which new files are available.
          */
-        private void RefreshFileList(object x)
+        private void RefreshFileList(object state)
         {
             try
             {

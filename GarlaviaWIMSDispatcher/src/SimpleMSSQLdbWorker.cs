@@ -217,47 +217,47 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
             #region Load Stream
             // The cast limits files to int.MaxValue bytes.
-            byte[] r = new BinaryReader(streamToPush).ReadBytes((int)streamToPush.Length);
-            string s = System.Text.Encoding.UTF8.GetString(r);
+            byte[] buffer = new BinaryReader(streamToPush).ReadBytes((int)streamToPush.Length);
+            string xmlContent = System.Text.Encoding.UTF8.GetString(buffer);
             #endregion
             #region Load Xml
-            Chilkat.Xml x = new Chilkat.Xml();
-            x.LoadXml(s);
+            Chilkat.Xml xml = new Chilkat.Xml();
+            xml.LoadXml(xmlContent);
             #endregion
             #region Validate Xml
             // The root must have exactly one spec, data and trace child; zero or duplicates reject
             // the whole file before anything is written.
-            Int32 myChildrenCount = x.NumChildrenHavingTag("spec");
+            Int32 myChildrenCount = xml.NumChildrenHavingTag("spec");
             if (myChildrenCount != 1)
             {
                 throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (spec)");
             }
-            myChildrenCount = x.NumChildrenHavingTag("data");
+            myChildrenCount = xml.NumChildrenHavingTag("data");
             if (myChildrenCount != 1)
             {
                 throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (data)");
             }
-            myChildrenCount = x.NumChildrenHavingTag("trace");
+            myChildrenCount = xml.NumChildrenHavingTag("trace");
             if (myChildrenCount != 1)
             {
                 throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (trace)");
             }
             #endregion
-            Chilkat.Xml y = x.GetChildWithTag("data");
+            Chilkat.Xml data = xml.GetChildWithTag("data");
             // The loop count is the number of s children, but GetChild(i) indexes all children of
             // data, so it assumes every child of data is an s element.
-            int iLoop = y.NumChildrenHavingTag("s");
-            for (int i = 0; i < iLoop; i++)
+            int siteCount = data.NumChildrenHavingTag("s");
+            for (int i = 0; i < siteCount; i++)
             {
-                Chilkat.Xml vada_value = y.GetChild(i);
+                Chilkat.Xml site = data.GetChild(i);
 
                 #region Validate Xml
-                myChildrenCount = vada_value.NumChildrenHavingTag("s_id");
+                myChildrenCount = site.NumChildrenHavingTag("s_id");
                 if (myChildrenCount != 1)
                 {
                     throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (s_id)");
                 }
-                myChildrenCount = vada_value.NumChildrenHavingTag("s_d");
+                myChildrenCount = site.NumChildrenHavingTag("s_d");
                 if (myChildrenCount != 1)
                 {
                     throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (s_d)");
@@ -265,71 +265,71 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                 #endregion
 
 
-                string vadadata_sid = vada_value.GetChildContent("s_id"); //s_id -> site ID
+                string siteId = site.GetChildContent("s_id"); //s_id -> site ID
                 // Content is read only to walk the element; the value is not used.
-                vada_value.GetChildContent("s_d");
+                site.GetChildContent("s_d");
 
-                Int32 size2 = vada_value.NumChildrenHavingTag("t");
-                for (int k = 0; k < size2; k++)
+                Int32 tagCount = site.NumChildrenHavingTag("t");
+                for (int k = 0; k < tagCount; k++)
                 {
                     // The offset of 2 skips the s_id and s_d children, which must come first; a t
                     // placed elsewhere shifts the index.
-                    Chilkat.Xml myvada = vada_value.GetChild(k + 2);
+                    Chilkat.Xml tag = site.GetChild(k + 2);
                     #region Validate Xml
-                    myChildrenCount = myvada.NumChildrenHavingTag("t_id");
+                    myChildrenCount = tag.NumChildrenHavingTag("t_id");
                     if (myChildrenCount != 1)
                     {
                         throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (t_id)");
                     }
-                    myChildrenCount = myvada.NumChildrenHavingTag("t_d");
+                    myChildrenCount = tag.NumChildrenHavingTag("t_d");
                     if (myChildrenCount != 1)
                     {
                         throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (t_d)");
                     }
                     #endregion
-                    string vadadata_tid = myvada.GetChildContent("t_id"); // t_id -> tag ID
-                    myvada.GetChildContent("t_d");
+                    string tagId = tag.GetChildContent("t_id"); // t_id -> tag ID
+                    tag.GetChildContent("t_d");
 
-                    Int32 size3 = myvada.NumChildrenHavingTag("r");
-                    for (int m = 0; m < size3; m++)
+                    Int32 readingCount = tag.NumChildrenHavingTag("r");
+                    for (int m = 0; m < readingCount; m++)
                     {
                         // The offset of 2 skips the t_id and t_d children in the same way, so each
                         // r must follow them.
-                        Chilkat.Xml vadavalue = myvada.GetChild(m + 2);
+                        Chilkat.Xml reading = tag.GetChild(m + 2);
                         #region Validate Xml
-                        myChildrenCount = vadavalue.NumChildrenHavingTag("d");
+                        myChildrenCount = reading.NumChildrenHavingTag("d");
                         if (myChildrenCount != 1)
                         {
                             throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (d)");
                         }
-                        myChildrenCount = vadavalue.NumChildrenHavingTag("v");
+                        myChildrenCount = reading.NumChildrenHavingTag("v");
                         if (myChildrenCount != 1)
                         {
                             throw new Exception("Xml Format was not recognized as Revision 3 of OPSDATAXML (v)");
                         }
                         #endregion
-                        string vadavalue_value = vadavalue.GetChildContent("v");
+                        string readingValue = reading.GetChildContent("v");
 
-                        DateTime vadavalue_timestamp;
+                        DateTime readingTimestamp;
                         // UseUTC decides how the d text is interpreted; e.g.
                         // "2020-01-01T06:00:00-06:00" becomes 12:00 UTC or 12:00 converted to
                         // server local time.
                         if (myConfig.UseUTC)
                         {
-                            vadavalue_timestamp = XmlConvert.ToDateTime(vadavalue.GetChildContent("d"), XmlDateTimeSerializationMode.Utc);
+                            readingTimestamp = XmlConvert.ToDateTime(reading.GetChildContent("d"), XmlDateTimeSerializationMode.Utc);
                         }
                         else
                         {
-                            vadavalue_timestamp = XmlConvert.ToDateTime(vadavalue.GetChildContent("d"), XmlDateTimeSerializationMode.Local);
+                            readingTimestamp = XmlConvert.ToDateTime(reading.GetChildContent("d"), XmlDateTimeSerializationMode.Local);
                         }
 
                         // Values stay as text here; parsing to int and double is deferred to
                         // WriteToDB, where bad values are skipped.
                         OPSDataXMLrecord3 values;
-                        values.dateStamp = vadavalue_timestamp;
-                        values.value = vadavalue_value;
-                        values.tag_id = vadadata_tid;
-                        values.s_id = vadadata_sid;
+                        values.dateStamp = readingTimestamp;
+                        values.value = readingValue;
+                        values.tag_id = tagId;
+                        values.s_id = siteId;
                         GatheredValues.Add(values);
                     }
                 }
@@ -364,19 +364,19 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             using (SqlConnection newCnn = new SqlConnection(myCnnString))
             {
                 newCnn.Open();
-                foreach (OPSDataXMLrecord3 xx in GatheredValues)
+                foreach (OPSDataXMLrecord3 record in GatheredValues)
                 {
                     int tagNum;
                     double curValue;
 
                     // Readings whose tag is not an int or value not a double are skipped silently;
                     // they show up only as the skipped count.
-                    if (int.TryParse(xx.tag_id, out tagNum) && double.TryParse(xx.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out curValue))
+                    if (int.TryParse(record.tag_id, out tagNum) && double.TryParse(record.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out curValue))
                     {
                         inDB = false;
                         // The site ID becomes a bracket-quoted table name; doubling ] keeps it one
                         // identifier, e.g. a]b becomes [a]]b]. A null s_id yields [].
-                        string tableName = "[" + (xx.s_id ?? "").Replace("]", "]]") + "]";
+                        string tableName = "[" + (record.s_id ?? "").Replace("]", "]]") + "]";
                         // Table names cannot be parameters, hence concatenation; tag and datestamp
                         // stay parameters.
                         string selString = "select count(tag) from " + tableName + " where tag=@tag and datestamp=@datestamp";
@@ -387,12 +387,12 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                             tagExist.Parameters.Add("@tag", SqlDbType.Int);
                             tagExist.Parameters[0].Value = tagNum;
                             tagExist.Parameters.Add("@datestamp", SqlDbType.DateTime);
-                            tagExist.Parameters[1].Value = xx.dateStamp;
+                            tagExist.Parameters[1].Value = record.dateStamp;
 
-                            Int32 x = Convert.ToInt32(tagExist.ExecuteScalar());
+                            Int32 count = Convert.ToInt32(tagExist.ExecuteScalar());
                             // Any count above zero means the key exists; the check and the write
                             // are separate statements, so concurrent writers could both insert.
-                            if (x > 0)
+                            if (count > 0)
                             {
                                 inDB = true;
                             }
@@ -410,7 +410,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                                 updateCommand.Parameters.Add("@tag", SqlDbType.Int);
                                 updateCommand.Parameters[0].Value = tagNum;
                                 updateCommand.Parameters.Add("@datestamp", SqlDbType.DateTime);
-                                updateCommand.Parameters[1].Value = xx.dateStamp;
+                                updateCommand.Parameters[1].Value = record.dateStamp;
                                 updateCommand.Parameters.Add("@curvalue", SqlDbType.Float);
                                 updateCommand.Parameters[2].Value = curValue;
                                 updateCommand.ExecuteNonQuery();
@@ -427,7 +427,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
                                 insertCommand.Parameters.Add("@tag", SqlDbType.Int);
                                 insertCommand.Parameters[0].Value = tagNum;
                                 insertCommand.Parameters.Add("@datestamp", SqlDbType.DateTime);
-                                insertCommand.Parameters[1].Value = xx.dateStamp;
+                                insertCommand.Parameters[1].Value = record.dateStamp;
                                 insertCommand.Parameters.Add("@curvalue", SqlDbType.Float);
                                 insertCommand.Parameters[2].Value = curValue;
                                 insertCommand.ExecuteNonQuery();
