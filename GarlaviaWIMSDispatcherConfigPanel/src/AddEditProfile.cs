@@ -45,7 +45,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         private void btnSave_Click(object sender, EventArgs e)
         {
             #region verification of profile name and convenience items
-            int res =0;
+            int transferAttempts =0;
             ProfileElement tempElement = new ProfileElement();
 
             // Verifying that everything has a valid setting.
@@ -104,7 +104,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
             //null and integer check
 
-            if (txtTransferAttempts.Text == null || txtTransferAttempts.Text == "" || !int.TryParse(txtTransferAttempts.Text, out res))
+            if (txtTransferAttempts.Text == null || txtTransferAttempts.Text == "" || !int.TryParse(txtTransferAttempts.Text, out transferAttempts))
             {
                 MessageBox.Show("Please enter a number into Transfer Retry Count.");
                 return;
@@ -137,7 +137,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
             tempElement.ArchiveSettings.IsEnabled = chbArchiveEnabled.Checked;
             tempElement.ArchiveSettings.Path = txtArchivePath.Text;
-            tempElement.GeneralTransferSettings.ReconnectAttempts = res;
+            tempElement.GeneralTransferSettings.ReconnectAttempts = transferAttempts;
             tempElement.PollRate = pollRateValue;
 
 
@@ -431,23 +431,23 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
         private ConfigManager getManagerByType(string whichManager) //goes from saved config name to manager type
         {
             ConfigManager retMe;
-            if (whichManager == FileSystemManager.ElementType.ToString())
+            if (whichManager == FileSystemManager.ElementType)
             {
                 retMe = new FileSystemManager();
             }
-            else if (whichManager == SFTPManager.ElementType.ToString())
+            else if (whichManager == SFTPManager.ElementType)
             {
                 retMe = new SFTPManager();
             }
-            else if (whichManager == FTPManager.ElementType.ToString())
+            else if (whichManager == FTPManager.ElementType)
             {
                 retMe = new FTPManager();
             }
-            else if (whichManager == WIMSCacheManager.ElementType.ToString())
+            else if (whichManager == WIMSCacheManager.ElementType)
             {
                retMe = new WIMSCacheManager();
             }
-            else if (whichManager == SimpleMSSQLdbManager.ElementType.ToString())
+            else if (whichManager == SimpleMSSQLdbManager.ElementType)
             {
                 retMe = new SimpleMSSQLdbManager();
             }

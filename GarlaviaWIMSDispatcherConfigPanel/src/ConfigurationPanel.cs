@@ -50,7 +50,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
 
             // check for this file in order to prevent overwriting of an existing file.
             string FilePath = System.Windows.Forms.Application.StartupPath + @"\dispatcher.config";
-            this.Text += " version " + System.Windows.Forms.Application.ProductVersion.ToString();
+            this.Text += " version " + System.Windows.Forms.Application.ProductVersion;
 
             // Create an initial dispatcher.config if it doesn't already exist
             if (!File.Exists(FilePath))
@@ -149,15 +149,15 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             // Source and target type names are resolved only within the assembly that declares
             // IElementCopy, ignoring case. Each resolved type must expose a public static string
             // field named DisplayName, which is read with a null instance.
-            Assembly a = Assembly.GetAssembly(typeof(IElementCopy));
+            Assembly configAssembly = Assembly.GetAssembly(typeof(IElementCopy));
             Type SourceType, TargetType;
             FieldInfo SourceDisplayNameField, TargetDisplayNameField;
             string source, dest;
 
             foreach (ProfileElement element in this.ProfileConfigurationSection.Profiles)
             {
-                SourceType = a.GetType(element.Source.Type, false, true);
-                TargetType = a.GetType(element.Target.Type, false, true);
+                SourceType = configAssembly.GetType(element.Source.Type, false, true);
+                TargetType = configAssembly.GetType(element.Target.Type, false, true);
 
                 // Don't allow the user to select the custom HQWEB_OPSSYS Target.
                 if (TargetType == typeof(HqwebOpssysElement))
@@ -181,7 +181,7 @@ namespace Garlavia.WIMS.Interfaces.Dispatcher.Config
             this.txtKeepLogsFor.Text = this.ProfileConfigurationSection.KeepLogsFor.ToString();
             // FindString does a case-insensitive prefix match over All..Off. A stored Verbosity
             // that starts with none of them gives -1 and leaves no selection.
-            this.cmbVerbosity.SelectedIndex = this.cmbVerbosity.FindString(this.ProfileConfigurationSection.Verbosity.ToString());
+            this.cmbVerbosity.SelectedIndex = this.cmbVerbosity.FindString(this.ProfileConfigurationSection.Verbosity);
 
             // The config value overrides the designer's ServiceName. Start, stop and status all
             // act on this name.
